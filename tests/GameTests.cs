@@ -171,6 +171,7 @@ namespace Ludum22
             var button = new Button(740, 220);
             button.loadContent("button/right", game.Content);
             Assert.True(button.pressed(new TouchLocation(1, TouchLocationState.Pressed, new Vector2(730, 210))));
+            Assert.True(button.pressed(new TouchLocation(1, TouchLocationState.Pressed, new Vector2(799, 279))));
             Assert.False(button.pressed(new TouchLocation(1, TouchLocationState.Pressed, new Vector2(729, 220))));
 
             var map = new Map();
