@@ -81,7 +81,6 @@ namespace Ludum22
             avatar.position = new Vector2(789, 370);
             avatar.move(Avatar.Direction.Right, Frame, map);
             Assert.Equal(-8, avatar.position.X);
-            avatar.position.X = -8;
             avatar.move(Avatar.Direction.Left, Frame, map);
             Assert.Equal(790, avatar.position.X);
         }
