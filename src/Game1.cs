@@ -107,13 +107,13 @@ namespace Ludum22
 
         protected override void Update(GameTime gameTime)
         {
-            // While the intro counts down or after the game ends, no input is read, so Back does
-            // not exit from those screens.
+            // Back is read on every screen, the intro and the ending included.
+            if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
+                Exit();
+
+            // While the intro counts down or after the game ends, no touch is read.
             if (introduction <= 0 && !gameEnded)
             {
-                if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
-                    Exit();
-
                 // Handling touch
                 TouchCollection touchCollection = TouchPanel.GetState();
                 if (touchCollection.Count > 0)

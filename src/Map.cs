@@ -26,8 +26,8 @@ namespace Ludum22
             int Columns = 20;
 
             // Read from text file
-            var stream = TitleContainer.OpenStream("Content/"+file);
-            var reader = new StreamReader(stream);
+            using var stream = TitleContainer.OpenStream("Content/"+file);
+            using var reader = new StreamReader(stream);
             for (int row = 0; row < Rows; row++)
             {
                 string line = reader.ReadLine();

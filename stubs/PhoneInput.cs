@@ -1,6 +1,7 @@
 // Stand-in for the phone's touch screen and Back button, devices these machines lack: while the left
 // mouse button is down its position is handed to MonoGame's TouchPanel as one finger, and the Escape
-// key presses Back on a virtual SDL game controller that MonoGame reads as GamePad PlayerIndex.One.
+// key, read from the window's key events, presses Back on a virtual SDL game controller that MonoGame
+// reads as GamePad PlayerIndex.One.
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -28,6 +29,15 @@ namespace Ludum22
         public PhoneInput(Game game) : base(game)
         {
             joystick = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1 /* SDL_JOYSTICK_TYPE_GAMECONTROLLER */, 6, 15, 0));
+            // Set from the window's key events, as Game1 updates its components only during play.
+            game.Window.KeyDown += (sender, e) => SetBack(e.Key, 1);
+            game.Window.KeyUp += (sender, e) => SetBack(e.Key, 0);
+        }
+
+        void SetBack(Keys key, byte value)
+        {
+            if (key == Keys.Escape)
+                SDL_JoystickSetVirtualButton(joystick, 4 /* Back */, value);
         }
 
         public override void Update(GameTime gameTime)
@@ -40,7 +50,6 @@ namespace Ludum22
                 addEvent.Invoke(null, new object[] { 1, state, new Vector2(mouse.X, mouse.Y) });
             }
             touching = down;
-            SDL_JoystickSetVirtualButton(joystick, 4 /* Back */, (byte)(Keyboard.GetState().IsKeyDown(Keys.Escape) ? 1 : 0));
         }
     }
 }

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
@@ -150,6 +152,23 @@ namespace Ludum22
             for (int i = 0; i < 100; i++)
                 update.Invoke(game, new object[] { Frame });
             Assert.True(Get<bool>(game, "gameEnded"));
+        }
+
+        [DllImport("libSDL2-2.0.so.0")] static extern void SDL_JoystickUpdate();
+
+        [Fact]
+        public void BackQuitsFromTheEnding()
+        {
+            var shouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
+            Set(game, "gameEnded", true);
+            typeof(GameWindow).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Window, new object[] { new InputKeyEventArgs(Keys.Escape) });
+            SDL_JoystickUpdate();
+            typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { Frame });
+            Assert.True((bool)shouldExit.GetValue(game));
+
+            typeof(GameWindow).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Window, new object[] { new InputKeyEventArgs(Keys.Escape) });
+            SDL_JoystickUpdate();
+            shouldExit.SetValue(game, false);
         }
 
         [Fact]
