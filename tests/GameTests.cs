@@ -159,15 +159,19 @@ namespace Ludum22
         [Fact]
         public void BackQuitsFromTheEnding()
         {
+            // The Escape key's window event, as the stand-in gets it from the player.
+            void Escape(string keyEvent)
+            {
+                typeof(GameWindow).GetMethod(keyEvent, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Window, new object[] { new InputKeyEventArgs(Keys.Escape) });
+                SDL_JoystickUpdate();
+            }
             var shouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
             Set(game, "gameEnded", true);
-            typeof(GameWindow).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Window, new object[] { new InputKeyEventArgs(Keys.Escape) });
-            SDL_JoystickUpdate();
+            Escape("OnKeyDown");
             typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { Frame });
             Assert.True((bool)shouldExit.GetValue(game));
 
-            typeof(GameWindow).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Window, new object[] { new InputKeyEventArgs(Keys.Escape) });
-            SDL_JoystickUpdate();
+            Escape("OnKeyUp");
             shouldExit.SetValue(game, false);
         }
 
