@@ -29,6 +29,7 @@ namespace Ludum22
     public class GameTests : IClassFixture<GameFixture>
     {
         static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromTicks(333333));
+        static readonly MethodInfo Update = typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance);
         readonly Game1 game;
 
         public GameTests(GameFixture fixture) => game = fixture.Game;
@@ -148,9 +149,8 @@ namespace Ludum22
             Set(game, "currentLevel", 4);
             foreach (var b in Get<List<Block>>(Get<Map>(game, "map"), "blockList"))
                 b.status = 600;
-            var update = typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance);
             for (int i = 0; i < 100; i++)
-                update.Invoke(game, new object[] { Frame });
+                Update.Invoke(game, new object[] { Frame });
             Assert.True(Get<bool>(game, "gameEnded"));
         }
 
@@ -168,7 +168,7 @@ namespace Ludum22
             var shouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
             Set(game, "gameEnded", true);
             Escape("OnKeyDown");
-            typeof(Game1).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { Frame });
+            Update.Invoke(game, new object[] { Frame });
             Assert.True((bool)shouldExit.GetValue(game));
 
             Escape("OnKeyUp");
