@@ -35,9 +35,6 @@ namespace Ludum22
         public Vector2 position = new Vector2(100, 200);
 
         private float ySpeed = 0;
-        /// <summary>
-        /// Flagged values: yPos is not read by the shown members.
-        /// </summary>
         private float yPos = 200.0f;
 
         private int frameDuration = 10; //higher equals slower
