@@ -140,8 +140,7 @@ namespace Ludum22
                     currentFrame = 0;
             }
 
-            Rectangle rect = new Rectangle();
-            rect = getRect();
+            Rectangle rect = getRect();
             // Gravity: the next vertical step is tested first, and position only moves if that
             // spot is free.
             rect.Y += (int)ySpeed;

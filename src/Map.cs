@@ -37,12 +37,10 @@ namespace Ludum22
                     switch (line[col])
                     {
                         case '*':
-                            Block block = new Block(col * 40, row * 40, true);
-                            blockList.Add(block);
+                            blockList.Add(new Block(col * 40, row * 40, true));
                             break;
                         case '#':
-                            Block block2 = new Block(col * 40, row * 40, false);
-                            blockList.Add(block2);
+                            blockList.Add(new Block(col * 40, row * 40, false));
                             break;
                         case 's':
                             avatar.position.X = col * 40;
