@@ -173,6 +173,7 @@ namespace Ludum22
 
             Escape("OnKeyUp");
             shouldExit.SetValue(game, false);
+            Set(game, "gameEnded", false);
         }
 
         [Fact]
